@@ -63,8 +63,7 @@ namespace FirmadoXadescr
                 // Enveloped packaging puts the signature inside the input document rather than in
                 // a separate file.
                 parameters.SignaturePackaging = SignaturePackaging.ENVELOPED;
-                string certificatesource = crutanombreCertificado;
-                var cert = new X509Certificate2(certificatesource, cClavecertificado);
+                var cert = new X509Certificate2(crutanombreCertificado, cClavecertificado);
                 // The signer wraps the certificate and is disposed once signing and saving finish;
                 // each call loads the certificate file again.
                 using (parameters.Signer = new Signer(cert))

@@ -69,10 +69,10 @@ namespace FirmadoXadescr
                 using (parameters.Signer = new Signer(cert))
                 {
 
-                    using (var inputDocumnet = new FileStream(XMLENTRADA, FileMode.Open))
+                    using (var inputDocument = new FileStream(XMLENTRADA, FileMode.Open))
                     {
                         // Firma de XML
-                        SignatureDocument signature = xadesService.Sign(inputDocumnet, parameters);
+                        SignatureDocument signature = xadesService.Sign(inputDocument, parameters);
                         signature.Save(CRUTASALIDA + XMLFILESALIDA);
                         RESULTADO = "OK";
                     }
